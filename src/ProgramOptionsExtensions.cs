@@ -1,0 +1,15 @@
+#nullable enable
+using System.ComponentModel.Design;
+namespace PaintDotNet.SetupDownloader
+{
+    internal static class ProgramOptionsExtensions
+    {
+        /// <summary>
+        /// True only when every bit of the mask is set, so a zero mask always matches.
+        /// </summary>
+        public static bool HasFlag(this ProgramOptions options, ProgramOptions mask)
+        {
+            return (options & mask) == mask;
+        }
+    }
+}
