@@ -23,7 +23,7 @@ namespace PaintDotNet.SetupDownloader
             CancellationToken cancelToken)
         {
             // example url: https://dotnetcli.blob.core.windows.net/dotnet/release-metadata/2.2/releases.json
-            string releasesMetadataUri = $"https://dotnetcli.blob.core.windows.net/dotnet/release-metadata/{runtimeVersion2}/releases.json";
+            string releasesMetadataUri = $"{Environment.GetEnvironmentVariable("RELEASE_METADATA_URI") ?? "https://dotnetcli.blob.core.windows.net/dotnet/release-metadata"}/{runtimeVersion2}/releases.json";
             JObject releasesMetadata;
             using (MemoryStream ms = new MemoryStream())
             {

@@ -1,0 +1,8 @@
+namespace PaintDotNet.SetupDownloader
+{
+    internal enum InstallResult
+    {
+        Success,
+        SuccessRebootRequired
+    }
+}

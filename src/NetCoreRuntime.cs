@@ -1,0 +1,9 @@
+namespace PaintDotNet.SetupDownloader
+{
+    internal enum NetCoreRuntime
+    {
+        Runtime,
+        AspNetCore,
+        WindowsDesktop
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace PaintDotNet.Diagnostics
+{
+    [Flags]
+    internal enum ProcessExecOptions
+    {
+        None = 0
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+namespace PaintDotNet.SetupDownloader
+{
+    [Flags]
+    internal enum ProgramOptions
+    {
+        None = 0
+    }
+}

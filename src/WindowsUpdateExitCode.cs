@@ -1,0 +1,7 @@
+namespace PaintDotNet.SetupDownloader
+{
+    internal enum WindowsUpdateExitCode
+    {
+        WU_S_REBOOT_REQUIRED = 0x00240005
+    }
+}
