@@ -28,14 +28,24 @@ namespace PaintDotNet.SetupDownloader.Tests
             this.listener.Start();
             Task.Run(() =>
             {
-                while (this.listener.IsListening)
+                while (true)
                 {
+                    HttpListenerContext context;
                     try
                     {
-                        Serve(this.listener.GetContext());
+                        context = this.listener.GetContext();
                     }
                     catch (Exception)
                     {
+                        return; // closed
+                    }
+                    try
+                    {
+                        Serve(context);
+                    }
+                    catch (Exception)
+                    {
+                        // the client went away
                     }
                 }
             });
