@@ -11,7 +11,7 @@ namespace PaintDotNet.Diagnostics
         /// </summary>
         public static int TryExec(string fileName, string[] args, ProcessExecOptions options, string? workingDirectory)
         {
-            ProcessStartInfo startInfo = new ProcessStartInfo(fileName, string.Join(" ", args.Select(arg => arg.Contains(' ') ? $"\"{arg}\"" : arg)))
+            ProcessStartInfo startInfo = new ProcessStartInfo(fileName, string.Join(" ", args.Select(arg => arg.Contains(" ") ? $"\"{arg}\"" : arg)))
             {
                 UseShellExecute = false
             };
