@@ -1,11 +1,8 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 using System.IO;
-using System.IO.Pipes;
 using System.Threading;
-using System.Windows.Forms;
 
 namespace PaintDotNet.SetupDownloader
 {

@@ -1,5 +1,4 @@
 #nullable enable
-using System.ComponentModel.Design;
 namespace PaintDotNet.SetupDownloader
 {
     internal static class ProgramOptionsExtensions

@@ -1,4 +1,3 @@
-using PaintDotNet.SetupDownloader;
 using System;
 using System.Threading.Tasks;
 namespace PaintDotNet.SetupDownloader

@@ -1,7 +1,4 @@
 using System;
-using PaintDotNet.CoreFramework;
-using static PaintDotNet.SetupDownloader.NativeMethods;
-using static PaintDotNet.SetupDownloader.NativeStructs;
 namespace PaintDotNet.SetupDownloader
 {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006:Naming Styles", Justification = "Matches natively-defined code")]
