@@ -14,13 +14,13 @@ namespace PaintDotNet.SetupDownloader
     {
         public static NetCoreDownloadInfo FindInstallerDownload(
             NetCoreRuntime runtime,
-            string runtimeVersion2,
+            string channelVersion,
             string runtimeIdentifier,
             EventHandler<ProgressEventArgs> progressCallback,
             CancellationToken cancelToken)
         {
             // example url: https://dotnetcli.blob.core.windows.net/dotnet/release-metadata/2.2/releases.json
-            string releasesMetadataUri = $"{Environment.GetEnvironmentVariable("RELEASE_METADATA_URI") ?? "https://dotnetcli.blob.core.windows.net/dotnet/release-metadata"}/{runtimeVersion2}/releases.json";
+            string releasesMetadataUri = $"{Environment.GetEnvironmentVariable("RELEASE_METADATA_URI") ?? "https://dotnetcli.blob.core.windows.net/dotnet/release-metadata"}/{channelVersion}/releases.json";
             JObject releasesMetadata;
             using (MemoryStream ms = new MemoryStream())
             {
