@@ -15,15 +15,15 @@ namespace PaintDotNet.SetupDownloader
         }
         public static Task<T> FromException<T>(Exception ex)
         {
-            TaskCompletionSource<T> tsc = new TaskCompletionSource<T>();
-            tsc.SetException(ex);
-            return tsc.Task;
+            TaskCompletionSource<T> tcs = new TaskCompletionSource<T>();
+            tcs.SetException(ex);
+            return tcs.Task;
         }
         public static Task<T> FromResult<T>(T result)
         {
-            TaskCompletionSource<T> tsc = new TaskCompletionSource<T>();
-            tsc.SetResult(result);
-            return tsc.Task;
+            TaskCompletionSource<T> tcs = new TaskCompletionSource<T>();
+            tcs.SetResult(result);
+            return tcs.Task;
         }
         /// <summary>
         /// One shared, already-completed task created once.
