@@ -41,8 +41,7 @@ namespace PaintDotNet.SetupDownloader
                     throw new Win32Exception(err, string.Format("OpenProcessToken returned FALSE ({0})", err));
                 }
                 // https://msdn.microsoft.com/en-us/library/windows/desktop/aa375202.aspx
-                LUID seShutdownLuid = new();
-                bool lptvRes = LookupPrivilegeValueW(null, SE_SHUTDOWN_NAME, out seShutdownLuid);
+                bool lptvRes = LookupPrivilegeValueW(null, SE_SHUTDOWN_NAME, out LUID seShutdownLuid);
                 err = Marshal.GetLastWin32Error();
                 if (!lptvRes)
                 {
@@ -58,11 +57,9 @@ namespace PaintDotNet.SetupDownloader
                 newState.PrivilegeCount = 1;
                 newState.Privilege.Luid = seShutdownLuid;
                 newState.Privilege.Attributes = SE_PRIVILEGE_ENABLED;
-                TOKEN_PRIVILEGES oldState = new();
-                uint oldStateSize = 0;
                 // A true result can still mean the privilege was not granted; only a false result
                 // is treated as failure here.
-                bool atpRes = AdjustTokenPrivileges(hCurrentToken, false, ref newState, (uint)sizeof(TOKEN_PRIVILEGES), out oldState, out oldStateSize);
+                bool atpRes = AdjustTokenPrivileges(hCurrentToken, false, ref newState, (uint)sizeof(TOKEN_PRIVILEGES), out TOKEN_PRIVILEGES oldState, out uint oldStateSize);
                 err = Marshal.GetLastWin32Error();
                 if (!atpRes)
                 {
@@ -72,11 +69,9 @@ namespace PaintDotNet.SetupDownloader
                 // https://msdn.microsoft.com/en-us/library/windows/desktop/aa376422.aspx
                 // https://msdn.microsoft.com/en-us/library/windows/desktop/ms648319.aspx
                 // https://msdn.microsoft.com/en-us/library/windows/desktop/ms648315.aspx
-                uint shutdownTypeUInt = (uint)shutdownType;
                 // The major and minor reason codes occupy separate bits, so OR-ing them builds the
                 // single reason value.
-                uint reasonUInt = (uint)reasonMajor | (uint)reasonMinor;
-                bool ewRes = ExitWindowsEx(shutdownTypeUInt, reasonUInt);
+                bool ewRes = ExitWindowsEx((uint)shutdownType, (uint)reasonMajor | (uint)reasonMinor);
                 err = Marshal.GetLastWin32Error();
                 if (!ewRes)
                 {
