@@ -55,7 +55,7 @@ namespace PaintDotNet.SetupDownloader
         /// Compares the four file version parts of a file in the system folder against the minimum;
         /// equal counts as satisfied.
         /// </summary>
-        protected bool VerifySystemFileVersion(string systemFileName, System.Version minVersion)
+        protected bool VerifySystemFileVersion(string systemFileName, Version minVersion)
         {
             string systemPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
             string filePath = Path.Combine(systemPath, systemFileName);
