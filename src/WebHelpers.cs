@@ -97,8 +97,8 @@ namespace PaintDotNet.SetupDownloader
                             // The range start is clamped to int because this AddRange overload
                             // takes an int; beyond 2 GB of received data resume would request the
                             // wrong offset.
-                            int limit = checked((int)Math.Min(int.MaxValue, byteCount));
-                            req.AddRange(limit);
+                            int rangeStart = checked((int)Math.Min(int.MaxValue, byteCount));
+                            req.AddRange(rangeStart);
                         }
                     }
                     else // start over
