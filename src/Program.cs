@@ -1,5 +1,7 @@
 #nullable enable
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -26,7 +28,16 @@ namespace PaintDotNet.SetupDownloader
             NetCoreRuntime runtime = (NetCoreRuntime)Enum.Parse(typeof(NetCoreRuntime), runtimeName);
             try
             {
-                NetCoreDownloadInfo installer = NetCore.FindInstallerDownload(runtime, args[1], args[2], OnProgress, CancellationToken.None);
+                NetCoreDownloadInfo installer;
+                try
+                {
+                    installer = NetCore.FindInstallerDownload(runtime, args[1], args[2], OnProgress, CancellationToken.None);
+                }
+                catch (KeyNotFoundException)
+                {
+                    Console.Error.WriteLine($"{runtime} {args[1]} has no installer for {args[2]}");
+                    return 1;
+                }
                 string installerPath = Download(installer.Uri, Path.GetFileName(installer.Uri.LocalPath));
                 Console.WriteLine($"{installer.Runtime} {installer.Version}: {installerPath}");
                 bool rebootRequired = false;
@@ -48,7 +59,7 @@ namespace PaintDotNet.SetupDownloader
                 }
                 return 0;
             }
-            catch (MessageOnlyException ex)
+            catch (Exception ex) when (ex is MessageOnlyException || ex is Win32Exception)
             {
                 Console.Error.WriteLine(ex.Message);
                 return 1;

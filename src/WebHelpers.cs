@@ -119,9 +119,9 @@ namespace PaintDotNet.SetupDownloader
                             // Re-read on every response so a later server reply can switch between
                             // resume and restart.
                             acceptRangesSupported = resp.GetResponseHeader("Accept-Ranges").Equals("bytes", StringComparison.OrdinalIgnoreCase);
-                            // The total length comes only from the first response; a ranged reply
-                            // would report only the remainder.
-                            if (attempt == 0)
+                            // The total length comes only from the first response that arrives; a
+                            // ranged reply would report only the remainder.
+                            if (totalContentLength == 0)
                             {
                                 totalContentLength = resp.ContentLength;
                                 // An unknown length reports -1, so the percentage computed below

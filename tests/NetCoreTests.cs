@@ -47,6 +47,13 @@ namespace PaintDotNet.SetupDownloader.Tests
         }
 
         [Fact]
+        public void Main_WithARuntimeIdentifierTheLatestReleaseLacks_ReturnsOne()
+        {
+            using TestServer server = TestServer.WithReleases();
+            Assert.Equal(1, Program.Main(new[] { "windowsdesktop", "8.0", "win-arm64" }));
+        }
+
+        [Fact]
         public void Main_WithoutARuntimeVersionAndIdentifier_ReturnsOne()
         {
             Assert.Equal(1, Program.Main(new string[0]));

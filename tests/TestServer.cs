@@ -12,7 +12,7 @@ namespace PaintDotNet.SetupDownloader.Tests
 {
     /// <summary>
     /// Serves Files on a free loopback port, honouring "Range: bytes=N-", and records each
-    /// request's Range header.
+    /// request's Range header. A path in FailOnce is answered once with 503.
     /// </summary>
     internal sealed class TestServer : IDisposable
     {
@@ -20,6 +20,7 @@ namespace PaintDotNet.SetupDownloader.Tests
         public Uri Address { get; }
         public Dictionary<string, byte[]> Files { get; } = new Dictionary<string, byte[]>();
         public List<string?> Ranges { get; } = new List<string?>();
+        public HashSet<string> FailOnce { get; } = new HashSet<string>();
 
         public TestServer()
         {
@@ -82,7 +83,11 @@ namespace PaintDotNet.SetupDownloader.Tests
             string? range = context.Request.Headers["Range"];
             this.Ranges.Add(range);
             HttpListenerResponse response = context.Response;
-            if (this.Files.TryGetValue(context.Request.Url.AbsolutePath, out byte[] body))
+            if (this.FailOnce.Remove(context.Request.Url.AbsolutePath))
+            {
+                response.StatusCode = 503;
+            }
+            else if (this.Files.TryGetValue(context.Request.Url.AbsolutePath, out byte[] body))
             {
                 int start = range is null ? 0 : int.Parse(range.Substring("bytes=".Length).TrimEnd('-'));
                 response.AddHeader("Accept-Ranges", "bytes");

@@ -36,6 +36,19 @@ namespace PaintDotNet.SetupDownloader.Tests
         }
 
         [Fact]
+        public void DownloadFile_AfterAnErrorStatus_ReadsTheLengthFromTheNextResponse()
+        {
+            using TestServer server = new TestServer();
+            server.Files["/file"] = new byte[] { 1, 2, 3 };
+            server.FailOnce.Add("/file");
+            MemoryStream output = new MemoryStream();
+            ProgressEventArgs? last = null;
+            WebHelpers.DownloadFile(new Uri(server.Address, "file"), output, (sender, e) => last = e, CancellationToken.None);
+            Assert.Equal(new byte[] { 1, 2, 3 }, output.ToArray());
+            Assert.Equal(100.0, last!.Percent);
+        }
+
+        [Fact]
         public void DownloadFile_FromARefusingAddress_ThrowsMessageOnlyExceptionNamingIt()
         {
             Uri uri = new Uri($"http://127.0.0.1:{TestServer.FreePort()}/file");
